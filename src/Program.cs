@@ -86,10 +86,7 @@ namespace EC.Activacion
                         Label labelProductDescription = (Label)tabControlActivacion.TabPages[3].Controls[1].Controls["labelProductDescription"];
                         Label labelProductFecVigHasta = (Label)tabControlActivacion.TabPages[3].Controls[1].Controls["labelProductFecVigHasta"];
                         labelProductDescription.Text = AD.PRODUCT_NAME;
-                        // FECHA_FIN is read with .Value, so a record reaching this branch without
-                        // an end date throws; the empty catch below then leaves the remaining
-                        // setup undone.
-                        labelProductFecVigHasta.Text = AD.FECHA_FIN.Value.ToString("dd/MM/yyyy");
+                        labelProductFecVigHasta.Text = AD.FECHA_FIN?.ToString("dd/MM/yyyy");
                         buttonNext.Text = "Finalizar";
                         tabControlActivacion.TabPages[1].Enabled = false;
                         tabControlActivacion.TabPages[2].Enabled = false;

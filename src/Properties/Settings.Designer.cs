@@ -11,5 +11,14 @@ namespace EC.Activacion.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://localhost:8765/")]
+        public string UrlServicioActivacion {
+            get {
+                return ((string)(this["UrlServicioActivacion"]));
+            }
+        }
     }
 }
