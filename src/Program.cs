@@ -18,11 +18,11 @@ namespace EC.Activacion
         [STAThread]
         static void Main()
         {
-            string appAlreadyRunnig = Process.GetCurrentProcess().ProcessName;
+            string currentProcessName = Process.GetCurrentProcess().ProcessName;
             // The current process is included in the count, so more than one same-named process
             // means another instance is already running and this one exits before showing any
             // window.
-            if (Process.GetProcesses().Count(p => p.ProcessName == appAlreadyRunnig) > 1) //Check if process already runnig
+            if (Process.GetProcesses().Count(p => p.ProcessName == currentProcessName) > 1) //Check if process already runnig
             {
                 return;
             }
