@@ -41,7 +41,7 @@ namespace EC.Activacion
 
                 // The database folder must exist before CreateDataBase runs; CreateDirectory also
                 // creates any missing parent folders.
-                string rutaDatabase = (ManagerUtil.Variables.RutaInstalacionHR) + "\\ECBCONT\\BD\\";
+                string rutaDatabase = ManagerUtil.Variables.RutaInstalacionHR + "\\ECBCONT\\BD\\";
                 if (!Directory.Exists(rutaDatabase))
                 {
                     Directory.CreateDirectory(rutaDatabase);
